@@ -1,0 +1,18 @@
+using UnityEngine;
+using TMPro;
+
+public class DropdownSample : MonoBehaviour
+{
+    [SerializeField] private TextMeshProUGUI text = null;
+    [SerializeField] private TMP_Dropdown dropdownWithoutPlaceholder = null;
+    [SerializeField] private TMP_Dropdown dropdownWithPlaceholder = null;
+
+    public void OnButtonClick()
+    {
+        // Only the placeholder dropdown is checked; its value is -1 while nothing is selected.
+        text.text = dropdownWithPlaceholder.value > -1 ?
+            "Selected values:\n" + dropdownWithoutPlaceholder.value.ToString() + " - " + dropdownWithPlaceholder.value.ToString() :
+            "Error: Please make a selection";
+    }
+
+}
