@@ -26,6 +26,10 @@ namespace UnityEngine
 
         internal virtual void OnDestroyed() { }
 
+        /// <summary>The components of type T on active objects, in the order the objects were made.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+
         static bool Dead(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
