@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -48,8 +49,8 @@ public class JobTests
     static Question ShownQuestion() => new[] { "cyprus", "germany", "greece", "hungary", "lithuania", "romania", "spain" }
         .SelectMany(Questions).First(q => UI.txtquestionText.text.StartsWith("Q. " + q.question + "\n"));
 
-    static System.Collections.Generic.List<Question> Questions(string country) =>
-        (System.Collections.Generic.List<Question>)typeof(QuestionsManager).GetField(country.ToLower() + "Questions").GetValue(QuestionsManager.Instance);
+    static List<Question> Questions(string country) =>
+        (List<Question>)typeof(QuestionsManager).GetField(country.ToLower() + "Questions").GetValue(QuestionsManager.Instance);
 
     /// <summary>Clicks the right option of the shown question, or a wrong one.</summary>
     static Button Answer(bool right)
