@@ -10,8 +10,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The engine's input and screen: turns a typed line into a click, tap, key press, typing, pick or
-/// another machine joining,
-/// runs 3 s of frames, and tells what the screen shows.
+/// another machine joining, runs 3 s of frames, and tells what the screen shows.
 /// </summary>
 public static class Driver
 {

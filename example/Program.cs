@@ -1,5 +1,5 @@
 // The start: does the engine's part. Builds scene 0, then turns each typed line into a click, tap,
-// key press, typing or pick, runs the frames and prints what the screen shows.
+// key press, typing, pick or another machine joining, runs the frames and prints what the screen shows.
 using System;
 using UnityEngine;
 

@@ -46,7 +46,7 @@ public class JobTests
         return tile;
     }
 
-    static Question ShownQuestion() => new[] { "cyprus", "germany", "greece", "hungary", "lithuania", "romania", "spain" }
+    static Question ShownQuestion() => Scene.Countries
         .SelectMany(Questions).First(q => UI.txtquestionText.text.StartsWith("Q. " + q.question + "\n"));
 
     static List<Question> Questions(string country) =>
@@ -222,7 +222,7 @@ public class JobTests
     [Fact]
     public void QuestionsLoadFromCsvSkippingHeaderAndShortLines()
     {
-        Assert.All(new[] { "cyprus", "germany", "greece", "hungary", "lithuania", "romania", "spain" }, c => Assert.NotEmpty(Questions(c)));
+        Assert.All(Scene.Countries, c => Assert.NotEmpty(Questions(c)));
 
         var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Questions", "testland.csv");
         File.WriteAllText(file, "Q0<a<b<c<d<A\nQ1<a<b<c<d<B\r\nshort<line\nQ2<a<b<c<d<C\n");
