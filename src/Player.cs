@@ -31,16 +31,16 @@ public class Player : NetworkBehaviour
     private void Start()
     {
         // The slot comes from OwnerClientId: id 0 is player 1, up to id 3 as player 4. For
-        // example, id 2 gives temp 3, which selects case 2 and player 3's colour and start. Ids
-        // above 3 get no colour, position or name.
-        var temp = OwnerClientId + 1;
+        // example, id 2 gives playerNumber 3, which selects case 2 and player 3's colour and start.
+        // Ids above 3 get no colour, position or name.
+        var playerNumber = OwnerClientId + 1;
 
-        if (temp > 4)
+        if (playerNumber > 4)
         {
             return;
         }
 
-        switch (temp - 1)
+        switch (playerNumber - 1)
         {
             case 0:
                 GetComponentInChildren<Renderer>().material = GameplayHandler.Instance.P1_Color;

@@ -64,7 +64,7 @@ public class QuestionsManager : MonoBehaviour
     /// </summary>
     public List<Question> LoadQuestions(string country)
     {
-        List<Question> mq = new List<Question>();
+        List<Question> questions = new List<Question>();
 
         var questionText = Resources.Load<TextAsset>($"Questions/{country}");
         if (questionText == null)
@@ -85,7 +85,7 @@ public class QuestionsManager : MonoBehaviour
             // the letter is harmless, but an empty sixth field throws.
             if (qa.Length >= 6)
             {
-                var m = new Question()
+                var question = new Question()
                 {
                     question = qa[0],
                     optionA = qa[1],
@@ -94,18 +94,18 @@ public class QuestionsManager : MonoBehaviour
                     optionD = qa[4],
                     correctOption = qa[5][0] // assuming correct option is the first char
                 };
-                mq.Add(m);
+                questions.Add(question);
             }
         }
 
-        mq.Sort(
+        questions.Sort(
         delegate (Question x, Question y)
         {
             return UnityEngine.Random.Range(-1, 2);
         });
 
 
-        return mq;
+        return questions;
     }
 }
 [Serializable]

@@ -206,8 +206,7 @@ public class UIHandler : MonoBehaviour
                 break;
         }
 
-        string mq = "Q. " + activeQuestion.question + "\nA) " + activeQuestion.optionA + "\nB) " + activeQuestion.optionB + "\nC) " + activeQuestion.optionC + "\nD) " + activeQuestion.optionD;
-        txtquestionText.text = mq;
+        txtquestionText.text = "Q. " + activeQuestion.question + "\nA) " + activeQuestion.optionA + "\nB) " + activeQuestion.optionB + "\nC) " + activeQuestion.optionC + "\nD) " + activeQuestion.optionD;
         btnOpA.enabled = btnOpB.enabled = btnOpC.enabled = btnOpD.enabled = true;
         btnOpA.image.color = btnOpB.image.color = btnOpC.image.color = btnOpD.image.color = Color.black;
 
