@@ -255,9 +255,8 @@ public class UIHandler : MonoBehaviour
         GameplayHandler.Instance.canPlayerMove = false;
         GameplayHandler.Instance.canRoll = true;
         GameplayHandler.Instance.canShowQuestion = true;
-        // The delay keeps the green or red highlight visible briefly. Invoke finds the method by
-        // name, so renaming HideQuestion stops the panel from hiding without a compile error.
-        Invoke("HideQuestion", 0.5f);
+        // The delay keeps the green or red highlight visible briefly.
+        Invoke(nameof(HideQuestion), 0.5f);
     }
 
     void HideQuestion()
