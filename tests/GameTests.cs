@@ -11,10 +11,10 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of shared/JOBS.md, driven by the example's typed lines on a fresh scene 0.</summary>
-public class JobTests
+/// <summary>The game's tests, one a feature, driven by the example's typed lines on a fresh scene 0.</summary>
+public class GameTests
 {
-    public JobTests() => Driver.Load();
+    public GameTests() => Driver.Load();
 
     static UIHandler UI => UIHandler.Instance;
     static GameplayHandler Game => GameplayHandler.Instance;
