@@ -98,11 +98,11 @@ public class QuestionsManager : MonoBehaviour
             }
         }
 
-        questions.Sort(
-        delegate (Question x, Question y)
+        for (int i = questions.Count - 1; i > 0; i--)
         {
-            return UnityEngine.Random.Range(-1, 2);
-        });
+            int j = UnityEngine.Random.Range(0, i + 1);
+            (questions[i], questions[j]) = (questions[j], questions[i]);
+        }
 
 
         return questions;

@@ -225,10 +225,13 @@ public class GameTests
         Assert.All(Scene.Countries, c => Assert.NotEmpty(Questions(c)));
 
         var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Questions", "testland.csv");
-        File.WriteAllText(file, "Q0<a<b<c<d<A\nQ1<a<b<c<d<B\r\nshort<line\nQ2<a<b<c<d<C\n");
+        File.WriteAllText(file, "Q0<a<b<c<d<A\nQ1<a<b<c<d<B\r\nshort<line\nQ2<a<b<c<d<C\nQ3<a<b<c<d<D\nQ4<a<b<c<d<A\nQ5<a<b<c<d<B\n");
         var loaded = QuestionsManager.Instance.LoadQuestions("testland");
+        // An even shuffle puts each of the five first in about 40 of 200 loads.
+        var firsts = Enumerable.Range(0, 200).Select(_ => QuestionsManager.Instance.LoadQuestions("testland")[0].question).ToList();
         File.Delete(file);
-        Assert.Equal(new[] { "Q1", "Q2" }, loaded.Select(q => q.question).OrderBy(q => q));
+        Assert.Equal(new[] { "Q1", "Q2", "Q3", "Q4", "Q5" }, loaded.Select(q => q.question).OrderBy(q => q));
+        Assert.All(loaded, q => Assert.True(firsts.Count(f => f == q.question) > 10, q.question));
         Assert.Equal('B', loaded.Single(q => q.question == "Q1").correctOption);
         Assert.Null(QuestionsManager.Instance.LoadQuestions("nowhere"));
     }
