@@ -38,7 +38,7 @@ public class RouteHandler : MonoBehaviour
 
     void OnDestroy()
     {
-        Destroy(Instance);
+        if (Instance == this) Instance = null;
     }
 
     /// <summary>

@@ -340,6 +340,6 @@ public class UIHandler : MonoBehaviour
 
     void OnDestroy()
     {
-        Destroy(Instance);
+        if (Instance == this) Instance = null;
     }
 }
