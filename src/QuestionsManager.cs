@@ -80,10 +80,10 @@ public class QuestionsManager : MonoBehaviour
         {
             // Split each line into question and the four possible answers
             var qa = line.Split('<');
-            // Lines with fewer than six fields, such as a trailing blank line, are dropped. Only
-            // the first character of the sixth field is kept, so a trailing carriage return after
-            // the letter is harmless, but an empty sixth field throws.
-            if (qa.Length >= 6)
+            // Lines with fewer than six fields, such as a trailing blank line, or with an empty
+            // sixth field are dropped. Only the first character of the sixth field is kept, so a
+            // trailing carriage return after the letter is harmless.
+            if (qa.Length >= 6 && qa[5].Length > 0)
             {
                 var question = new Question()
                 {
